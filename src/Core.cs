@@ -168,7 +168,7 @@ namespace EasyProPlan
 
 		private void InitializeComponent()
         {
-            this.ganttChartRebranded1 = new EasyProPlan.GanttChartRebranded();
+            this.ganttChartRebranded1 = new GanttChartRebranded();
             this.button1 = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
@@ -257,7 +257,7 @@ namespace EasyProPlan
             {
                 if (item.ComputedStartDate != DateTime.MinValue && item.ComputedStartDate != DateTime.MaxValue)
                 {
-                    if (item.ComputedStartDate < preStart)
+                    if (item.ComputedStartDate < end)
                     {
                         end = item.ComputedStartDate;
                     }
@@ -309,6 +309,11 @@ namespace EasyProPlan
             if (this.CurrentProject == null)
             {
                 return;
+            }
+            // Dates left by an earlier run are cleared, so every run gives the same result.
+            foreach (ProjectTask item in CurrentProject.ProjectPlan.ProjectTasksList)
+            {
+                item.ComputedStartDate = DateTime.MinValue;
             }
             DateTime tempDateTime = CurrentProject.ProjectPlan.EndDate.Date;
             int itemindex = 0;
