@@ -324,14 +324,15 @@ namespace EasyProPlan
                 itemindex++;
             }
             // A task listed before one of its dependents was scheduled before that dependent had
-            // dates, so it is recalculated now that they exist.
+            // dates, so it is recalculated now that they exist, after that dependent's own
+            // recalculation: each is put first in the list.
             foreach (ProjectTask item in CurrentProject.ProjectPlan.ProjectTasksList)
             {
                 foreach (ProjectTask pt in item.DependsUpon)
                 {
                     if (pt.tempIndex < item.tempIndex)
                     {
-                        itemsToBeProcessed.Add(pt);
+                        itemsToBeProcessed.Insert(0, pt);
                     }
 
                 }

@@ -74,6 +74,10 @@ namespace EasyProPlan.Tests
                 AssertDates(b, 12, 16);
                 AssertDates(a, 11, 12);
             }
+            AddTask(project, 1, 0, b);
+            Rebrand(project);
+            AssertDates(b, 9, 11);
+            AssertDates(a, 6, 9);
         }
 
         [Fact]
