@@ -149,7 +149,7 @@ namespace EasyProPlan
     public class Form1 : System.Windows.Forms.Form
     {
         private System.ComponentModel.IContainer components;
-        private GanttChartRebranded ganttChartRebranded1;
+        private GanttChart ganttChart1;
         private System.Windows.Forms.Button button1;
 
         protected override void Dispose( bool disposing )
@@ -168,17 +168,17 @@ namespace EasyProPlan
 
 		private void InitializeComponent()
         {
-            this.ganttChartRebranded1 = new GanttChartRebranded();
+            this.ganttChart1 = new GanttChart();
             this.button1 = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
-            // ganttChartRebranded1
+            // ganttChart1
             // 
-            this.ganttChartRebranded1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.ganttChartRebranded1.Location = new System.Drawing.Point(0, 0);
-            this.ganttChartRebranded1.Name = "ganttChartRebranded1";
-            this.ganttChartRebranded1.Size = new System.Drawing.Size(671, 349);
-            this.ganttChartRebranded1.TabIndex = 0;
+            this.ganttChart1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.ganttChart1.Location = new System.Drawing.Point(0, 0);
+            this.ganttChart1.Name = "ganttChart1";
+            this.ganttChart1.Size = new System.Drawing.Size(671, 349);
+            this.ganttChart1.TabIndex = 0;
             // 
             // button1
             // 
@@ -196,7 +196,7 @@ namespace EasyProPlan
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(671, 372);
-            this.Controls.Add(this.ganttChartRebranded1);
+            this.Controls.Add(this.ganttChart1);
             this.Controls.Add(this.button1);
             this.Name = "Form1";
             this.Text = "Form1";
@@ -212,7 +212,7 @@ namespace EasyProPlan
 
         private void button1_Click(object sender, EventArgs e)
         {
-            ganttChartRebranded1.Rebrand();
+            ganttChart1.RefreshChart();
         }
     }
 

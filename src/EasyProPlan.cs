@@ -22,7 +22,7 @@ namespace EasyProPlan
         private ComboBox cboStatus;
         private CheckedListBox clbDependsUpon;
         private Button btnAdd, btnUpdate;
-        private GanttChartRebranded ganttChartRebranded1;
+        private GanttChart ganttChart1;
         private PrintDocument printDocument1;
         private PrintPreviewDialog printPreviewDialog1;
         private OpenFileDialog openFileDialog1;
@@ -46,7 +46,7 @@ namespace EasyProPlan
             this.clbDependsUpon = new CheckedListBox();
             this.btnAdd = new Button();
             this.btnUpdate = new Button();
-            this.ganttChartRebranded1 = new GanttChartRebranded();
+            this.ganttChart1 = new GanttChart();
             this.printDocument1 = new PrintDocument();
             this.printPreviewDialog1 = new PrintPreviewDialog();
             this.openFileDialog1 = new OpenFileDialog();
@@ -106,17 +106,17 @@ namespace EasyProPlan
             this.btnUpdate.Text = "Update";
             this.btnUpdate.Click += new EventHandler(this.btnUpdate_Click);
             // 
-            // ganttChartRebranded1
+            // ganttChart1
             // 
-            this.ganttChartRebranded1.Dock = DockStyle.Fill;
-            this.ganttChartRebranded1.Name = "ganttChartRebranded1";
+            this.ganttChart1.Dock = DockStyle.Fill;
+            this.ganttChart1.Name = "ganttChart1";
             this.printDocument1.PrintPage += new PrintPageEventHandler(this.printDocument1_PrintPage);
             this.printPreviewDialog1.Document = this.printDocument1;
             // 
             // EasyProPlan
             // 
             this.ClientSize = new System.Drawing.Size(1000, 700);
-            this.Controls.Add(this.ganttChartRebranded1);
+            this.Controls.Add(this.ganttChart1);
             this.Controls.Add(this.pnlEditor);
             this.Controls.Add(this.menuStrip1);
             this.MainMenuStrip = this.menuStrip1;
@@ -147,7 +147,7 @@ namespace EasyProPlan
 
         private void ShowProject()
         {
-            ganttChartRebranded1.CurrentProject = project;
+            ganttChart1.CurrentProject = project;
             dtpEndDate.Value = project.ProjectPlan.EndDate;
             RefreshTasks();
         }
@@ -161,7 +161,7 @@ namespace EasyProPlan
                 lstTasks.Items.Add(item);
             }
             FillDependsUpon(null);
-            ganttChartRebranded1.Rebrand();
+            ganttChart1.RefreshChart();
         }
 
         private void FillDependsUpon(ProjectTask task)
@@ -243,7 +243,7 @@ namespace EasyProPlan
         private void dtpEndDate_ValueChanged(object sender, EventArgs e)
         {
             project.ProjectPlan.EndDate = dtpEndDate.Value.Date;
-            ganttChartRebranded1.Rebrand();
+            ganttChart1.RefreshChart();
         }
 
         public void SaveProject(string fileName)
@@ -295,7 +295,7 @@ namespace EasyProPlan
 
         private void printDocument1_PrintPage(object sender, PrintPageEventArgs e)
         {
-            ganttChartRebranded1.PrintToGraphics(e.Graphics, e.MarginBounds);
+            ganttChart1.PrintToGraphics(e.Graphics, e.MarginBounds);
         }
     }
 }

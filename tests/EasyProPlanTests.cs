@@ -27,11 +27,11 @@ namespace EasyProPlan.Tests
             return task;
         }
 
-        private static void Rebrand(Project project)
+        private static void RefreshChart(Project project)
         {
-            GanttChartRebranded chart = new GanttChartRebranded();
+            GanttChart chart = new GanttChart();
             chart.CurrentProject = project;
-            chart.Rebrand();
+            chart.RefreshChart();
         }
 
         // Days of March 2026.
@@ -54,7 +54,7 @@ namespace EasyProPlan.Tests
             d2.DependsUpon.Add(x);
             x.MyDependent.Add(d1);
             x.MyDependent.Add(d2);
-            Rebrand(project);
+            RefreshChart(project);
             AssertDates(d1, 9, 10);
             AssertDates(d2, 11, 12);
             AssertDates(y, 12, 13);
@@ -70,12 +70,12 @@ namespace EasyProPlan.Tests
             ProjectTask b = AddTask(project, 1.5, 0, a);
             for (int run = 0; run < 3; run++)
             {
-                Rebrand(project);
+                RefreshChart(project);
                 AssertDates(b, 12, 16);
                 AssertDates(a, 11, 12);
             }
             AddTask(project, 1, 0, b);
-            Rebrand(project);
+            RefreshChart(project);
             AssertDates(b, 9, 11);
             AssertDates(a, 6, 9);
         }
@@ -105,7 +105,7 @@ namespace EasyProPlan.Tests
         [Fact]
         public void PrintToGraphicsKeepsTheChartsAspectRatio()
         {
-            GanttChartRebranded chart = new GanttChartRebranded();
+            GanttChart chart = new GanttChart();
             chart.Size = new Size(1000, 500);
             Bitmap page = new Bitmap(800, 800);
             chart.PrintToGraphics(Graphics.FromImage(page), new Rectangle(0, 0, 800, 800));
@@ -127,7 +127,7 @@ namespace EasyProPlan.Tests
             status.SelectedItem = "Hold";
             dependsUpon.SetItemChecked(0, true);
             ((Button)controls["btnAdd"]).PerformClick();
-            GanttChartRebranded chart = (GanttChartRebranded)form.Controls["ganttChartRebranded1"];
+            GanttChart chart = (GanttChart)form.Controls["ganttChart1"];
             ProjectTask design = chart.CurrentProject.ProjectPlan.ProjectTasksList[0];
             ProjectTask build = chart.CurrentProject.ProjectPlan.ProjectTasksList[1];
             Assert.Same(design, Assert.Single(build.DependsUpon));

@@ -8,15 +8,15 @@ namespace EasyProPlan
     /// <summary>
     /// Draws the current project's tasks as a Gantt chart, one row a task.
     /// </summary>
-    public class GanttChartRebranded : Panel
+    public class GanttChart : Panel
     {
         public Project CurrentProject { get; set; }
-        public GanttChartRebranded()
+        public GanttChart()
         {
             this.DoubleBuffered = true;
             this.BackColor = Color.White;
         }
-        public void Rebrand()
+        public void RefreshChart()
         {
             if (CurrentProject != null)
             {
