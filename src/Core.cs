@@ -232,17 +232,16 @@ namespace EasyProPlan
         /// </summary>
         private DateTime AddWorkingDaysFromEndDate(DateTime endDate, double days)
         {
-            DateTime ft = endDate;
-            double daysRequired = days;
-            while (daysRequired > 0)
+            DateTime date = endDate;
+            while (days > 0)
             {
-                ft = ft.AddDays(-1);
-                if (commonService.IsWorkingDay(ft))
+                date = date.AddDays(-1);
+                if (commonService.IsWorkingDay(date))
                 {
-                    daysRequired--;
+                    days--;
                 }
             }
-            return ft;
+            return date;
         }
         /// <summary>
         /// A task must finish before its earliest scheduled dependent starts. Dependents without a
@@ -271,32 +270,30 @@ namespace EasyProPlan
         }
         private DateTime CalculateDays(ProjectTask s,DateTime previousEndDate)
         {
-            DateTime start, end;
+            DateTime end, start;
 
             if (s.IsOptionalStartOrEndDateSet)
             {
-                start = s.OptionalStartOrEndDate;
+                end = s.OptionalStartOrEndDate;
             }
             else
             {
-                start = HandleDependentActions(s, previousEndDate);
+                end = HandleDependentActions(s, previousEndDate);
             }
-            end = this.AddWorkingDaysFromEndDate(start, s.WorkindDaysRequired);
-            // Scheduling runs backward, so the anchor date becomes the end and the date counted
-            // back from it becomes the start.
-            s.ComputedEndDate = start;
-            s.ComputedStartDate= end;
-            CalculateDaysWithoutStartDate(s, previousEndDate);
+            start = this.AddWorkingDaysFromEndDate(end, s.WorkindDaysRequired);
+            s.ComputedEndDate = end;
+            s.ComputedStartDate= start;
+            CalculateEndDateWithoutOptionalDate(s, previousEndDate);
             return s.ComputedStartDate;
 
         }
-        private void CalculateDaysWithoutStartDate(ProjectTask s,DateTime previousEndDate)
+        private void CalculateEndDateWithoutOptionalDate(ProjectTask s,DateTime previousEndDate)
         {
-            DateTime start;
+            DateTime end;
             
-                start = HandleDependentActions(s,previousEndDate);
+                end = HandleDependentActions(s,previousEndDate);
             
-            s.ComputedEndDateWithoutOptionalDate= start;
+            s.ComputedEndDateWithoutOptionalDate= end;
 
         }
         /// <summary>
@@ -315,11 +312,11 @@ namespace EasyProPlan
             {
                 item.ComputedStartDate = DateTime.MinValue;
             }
-            DateTime tempDateTime = CurrentProject.ProjectPlan.EndDate.Date;
+            DateTime endDate = CurrentProject.ProjectPlan.EndDate.Date;
             int itemindex = 0;
             foreach (ProjectTask item in CurrentProject.ProjectPlan.ProjectTasksList)
             {
-                tempDateTime = this.CalculateDays(item, tempDateTime);
+                endDate = this.CalculateDays(item, endDate);
                 item.tempIndex = itemindex;
                 itemindex++;
             }
